@@ -1,4 +1,3 @@
-using System;
 using Agilent.B1500.ObjectModels;
 using Xunit;
 
