@@ -125,12 +125,8 @@ namespace Agilent.B1500.ObjectModels {
         }
 
         static bool Filter(Type type) {
-            if(type.IsArray) {
-                type = type.GetElementType();
-                return (type.Equals(criterion) || type.IsSubclassOf(criterion));
-            } else {
-                return (type.Equals(criterion) || type.IsSubclassOf(criterion));
-            }
+            if(type.IsArray) type = type.GetElementType();
+            return (type.Equals(criterion) || type.IsSubclassOf(criterion));
         }
 
         static readonly Type criterion = typeof(VolatileObject);
